@@ -117,7 +117,7 @@ namespace UnityEngine
 		public Vector3 position { get => _parent ? _parent.TransformPoint(localPosition) : localPosition; set => localPosition = _parent ? _parent.InverseTransformPoint(value) : value; }
 		public Quaternion rotation { get => _parent ? _parent.rotation * localRotation : localRotation; set => localRotation = _parent ? Quaternion.Inverse(_parent.rotation) * value : value; }
 		public Vector3 lossyScale => _parent ? Vector3.Scale(_parent.lossyScale, localScale) : localScale;
-		public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
+		public Vector3 eulerAngles => rotation.eulerAngles;
 		public Vector3 forward => rotation * Vector3.forward;
 		public Transform root => _parent ? _parent.root : this;
 		public int childCount => children.Count;

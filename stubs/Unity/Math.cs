@@ -39,7 +39,6 @@ namespace UnityEngine
 		public override bool Equals(object o) => o is V v && (x, y, z).Equals((v.x, v.y, v.z));
 		public override int GetHashCode() => (x, y, z).GetHashCode();
 		public static V Lerp(V a, V b, float t) => a + (b - a) * Mathf.Clamp01(t);
-		public static float Distance(V a, V b) => (a - b).magnitude;
 		public static float Dot(V a, V b) => a.x*b.x + a.y*b.y + a.z*b.z;
 		public static V Cross(V a, V b) => new(a.y*b.z - a.z*b.y, a.z*b.x - a.x*b.z, a.x*b.y - a.y*b.x);
 		public static V Scale(V a, V b) => new(a.x*b.x, a.y*b.y, a.z*b.z);
@@ -114,9 +113,6 @@ namespace UnityEngine
 		public static Color black => new(0, 0, 0);
 		public static Color white => new(1, 1, 1);
 		public static Color red => new(1, 0, 0);
-		public static Color green => new(0, 1, 0);
-		public static Color blue => new(0, 0, 1);
-		public static Color clear => default;
 		public static bool operator ==(Color p, Color q) => p.Equals(q);
 		public static bool operator !=(Color p, Color q) => !p.Equals(q);
 		public override bool Equals(object o) => o is Color c && (r, g, b, a) == (c.r, c.g, c.b, c.a);
@@ -133,7 +129,6 @@ namespace UnityEngine
 	}
 	public static class Mathf
 	{
-		public const float PI = MathF.PI;
 		internal static string F(string f, params object[] a) => string.Format(CultureInfo.InvariantCulture, f, a);
 		public static float Lerp(float a, float b, float t) => a + (b-a)*Clamp01(t);
 		public static float Clamp(float v, float min, float max) => v < min ? min : v > max ? max : v;
@@ -143,10 +138,6 @@ namespace UnityEngine
 		public static float Sqrt(float f) => MathF.Sqrt(f);
 		public static float Abs(float f) => MathF.Abs(f);
 		public static int Abs(int i) => Math.Abs(i);
-		public static float Sin(float f) => MathF.Sin(f);
-		public static float Cos(float f) => MathF.Cos(f);
-		public static float Atan2(float y, float x) => MathF.Atan2(y, x);
-		public static float Min(float a, float b) => a < b ? a : b;
 		public static float Max(float a, float b) => a > b ? a : b;
 		public static float Sign(float f) => f >= 0 ? 1 : -1;
 		public static int RoundToInt(float f) => (int)Math.Round(f);
@@ -168,6 +159,5 @@ namespace UnityEngine
 	{
 		static readonly System.Random R = new();
 		public static int Range(int min, int max) => min < max ? R.Next(min, max) : min;
-		public static float Range(float min, float max) => min + (float)R.NextDouble()*(max-min);
 	}
 }
