@@ -54,8 +54,8 @@ public class SaveDrawings : MonoBehaviour
         {
             // Example: boardScale 3 on a 1920x1080 screen gives 1920/RoundToInt(2.9)=640 wide and
             // 1080/RoundToInt(2)=540 high.
-            resWidth = Screen.width / Mathf.RoundToInt(boardScale - 0.1f);
-            resHeight = Screen.height / Mathf.RoundToInt(boardScale - 1f);
+            resWidth = Screen.width / Mathf.Max(1, Mathf.RoundToInt(boardScale - 0.1f));
+            resHeight = Screen.height / Mathf.Max(1, Mathf.RoundToInt(boardScale - 1f));
         }
 
         if (takeHiResShot)
@@ -80,6 +80,7 @@ public class SaveDrawings : MonoBehaviour
             RenderTexture.active = null;
             Destroy(rt);
             byte[] bytes = screenShot.EncodeToJPG();
+            Destroy(screenShot);
             string filename = ScreenShotName(resWidth, resHeight, drawCount);
             System.IO.File.WriteAllBytes(filename, bytes);
             Debug.Log(string.Format("Took screenshot to: {0}", filename));

@@ -139,6 +139,7 @@ namespace UnityEngine
 		public static float Abs(float f) => MathF.Abs(f);
 		public static int Abs(int i) => Math.Abs(i);
 		public static float Max(float a, float b) => a > b ? a : b;
+		public static int Max(int a, int b) => a > b ? a : b;
 		public static float Sign(float f) => f >= 0 ? 1 : -1;
 		public static int RoundToInt(float f) => (int)Math.Round(f);
 		static readonly System.Random R = new(0);
