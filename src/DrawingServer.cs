@@ -1,5 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.Networking;
 
@@ -84,6 +85,7 @@ public class DrawingServer : NetworkBehaviour
                                     {
                                         if (store.renderQueue == pastStore.renderQueue)
                                         {
+                                            if (store.savedPos.SequenceEqual(pastStore.savedPos))
                                             {
 
 
