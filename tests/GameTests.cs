@@ -157,9 +157,12 @@ public class GameTests : Play
 		Do("press Enter", "wait 1", "click DrawingServer.UpdateDraw", "wait 0.2");
 		Assert.Contains("Sent 2 drawing lines to everyone", console.ToString());
 		var twice = Object.Instantiate(GameObject.Find("Paint 2"));
+		// A line like Paint 1 in all but where it lies is another drawing, and stays.
+		var moved = Object.Instantiate(GameObject.Find("Paint 1")).GetComponent<StoreLineRenderValues>();
+		moved.savedPos = moved.savedPos.Select(p => p + Vector3.up).ToArray();
 		Do("click DrawingServer.RemoveDublicated");
-		Assert.Equal(2, Lines.Length);
-		Assert.True(GameObject.Find("Paint 1") && (GameObject.Find("Paint 2") || twice));
+		Assert.Equal(3, Lines.Length);
+		Assert.True(GameObject.Find("Paint 1") && moved && (GameObject.Find("Paint 2") || twice));
 	}
 
 	[Fact]
@@ -178,6 +181,11 @@ public class GameTests : Play
 		Assert.Equal((Screen.width / Mathf.RoundToInt(SaveDrawings.boardScale - 0.1f), Screen.height / Mathf.RoundToInt(SaveDrawings.boardScale - 1)), (save.resWidth, save.resHeight));
 		var picture = LoadDrawings.LoadPNG(path);
 		Assert.Equal((save.resWidth, save.resHeight), (picture.width, picture.height));
+
+		// A board as small as scale 1 still saves (the height's divisor rounds to 0), at the screen's size.
+		SaveDrawings.boardScale = 1;
+		Do("press K", "wait 0.1");
+		Assert.Equal((Screen.width, Screen.height), (LoadDrawings.LoadPNG(PlayerPrefs.GetString("path6")).width, save.resHeight));
 	}
 
 	[Fact]
