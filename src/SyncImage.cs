@@ -144,6 +144,7 @@ public class SyncImage : NetworkBehaviour
 
                     tex.LoadImage(texture);
                     tex.Apply();
+                    if (recivedTex != null) Destroy(recivedTex);
                     recivedTex = tex;
                     GetComponent<Renderer>().materials[drawingMat].mainTexture = recivedTex;
 
@@ -157,7 +158,7 @@ public class SyncImage : NetworkBehaviour
     {
         // The order must match the send order, 1 to 5.
         texture = split1.Concat(split2).Concat(split3).Concat(split4).Concat(split5).ToArray();
-        texture.Take(size).ToArray();
+        texture = texture.Take(size).ToArray();
     }
 
 }
