@@ -217,7 +217,7 @@ public class DrawControl : NetworkBehaviour
             }
             else
             {
-                return;
+                continue;
             }
         }
     }
