@@ -42,7 +42,7 @@ public class DrawTrail : MonoBehaviour
 
         InvokeRepeating("Draw", 0, 0.05f);
     }
-    private void FixedUpdate()
+    private void Update()
     {
         if (CnControls.CnInputManager.GetButtonDown("U"))
         {
