@@ -29,7 +29,7 @@ namespace UPersian.Components {
                     {
                         int start = lines[i].startCharIdx;
                         int length = lines[i + 1].startCharIdx - lines[i].startCharIdx;
-                        resultText += result.Substring(start, length);
+                        resultText += result.Substring(start, length).TrimEnd(LineEnding) + LineEnding;
                     }
                     else
                     {
