@@ -165,12 +165,6 @@ public class PlayerControl : NetworkBehaviour
 		{
 			footstep.Pause();
 		}
-		if(Time.timeScale < 1)
-		{
-			// It halves only once, because the pitch is rewritten from clientSpeed a few lines
-			// below every frame.
-			footstep.pitch = footstep.pitch/2;
-		}
 		// Sound
 
 
@@ -192,6 +186,10 @@ public class PlayerControl : NetworkBehaviour
 			playerSpeed = 3;
 			runWeight = Mathf.MoveTowards(runWeight,0,3*Time.deltaTime);
 			footstep.pitch = clientSpeed+footStepOffset ;
+		}
+		if(Time.timeScale < 1)
+		{
+			footstep.pitch = footstep.pitch/2;
 		}
 		// Running Check
 
