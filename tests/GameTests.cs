@@ -185,7 +185,8 @@ public class GameTests : Play
 		// A board as small as scale 1 still saves (the height's divisor rounds to 0), at the screen's size.
 		SaveDrawings.boardScale = 1;
 		Do("press K", "wait 0.1");
-		Assert.Equal((Screen.width, Screen.height), (LoadDrawings.LoadPNG(PlayerPrefs.GetString("path6")).width, save.resHeight));
+		var small = LoadDrawings.LoadPNG(PlayerPrefs.GetString("path6"));
+		Assert.Equal((Screen.width, Screen.height), (small.width, small.height));
 	}
 
 	[Fact]
