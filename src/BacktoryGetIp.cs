@@ -29,19 +29,19 @@ public class BacktoryGetIp : MonoBehaviour
 			{
 				//stop error check
 				CancelInvoke("LoginUser");
-				// get bacwkendResult
-				BacktoryObject bacwkendResult = response.Body;
+				// get backendResult
+				BacktoryObject backendResult = response.Body;
 
-				input.text = bacwkendResult["reason"].ToString();
+				input.text = backendResult["reason"].ToString();
 				
-                bool isDown = bacwkendResult.Get<bool>("isDown");
+                bool isDown = backendResult.Get<bool>("isDown");
 				if(isDown)//check status
 				{
 					loadingPng.enabled = false; up.enabled = false; down.enabled = true;
 				}
 				else
 				{
-					input.text = bacwkendResult["ip"].ToString();
+					input.text = backendResult["ip"].ToString();
 					loadingPng.enabled = false; up.enabled = true; down.enabled = false;
 				}
 			}

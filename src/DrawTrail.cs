@@ -87,11 +87,11 @@ public class DrawTrail : MonoBehaviour
                 if (Input.GetTouch(1).phase == TouchPhase.Moved)
                 {
 
-                    Vector2 aux0 = Input.GetTouch(0).position - Input.GetTouch(1).position;
-                    Vector2 aux1 = (Input.GetTouch(0).position - Input.GetTouch(0).deltaPosition) - (Input.GetTouch(1).position - Input.GetTouch(1).deltaPosition);
+                    Vector2 touchDistance = Input.GetTouch(0).position - Input.GetTouch(1).position;
+                    Vector2 lastTouchDistance = (Input.GetTouch(0).position - Input.GetTouch(0).deltaPosition) - (Input.GetTouch(1).position - Input.GetTouch(1).deltaPosition);
 
 
-                    float magnitudeDifference = aux0.magnitude - aux1.magnitude;
+                    float magnitudeDifference = touchDistance.magnitude - lastTouchDistance.magnitude;
 
                     width += ((1 * magnitudeDifference) / 5) * Time.deltaTime;
 

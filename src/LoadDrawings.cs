@@ -18,11 +18,11 @@ public class LoadDrawings : NetworkBehaviour
     void Start ()
     {
 
-        GameObject[] temp = GameObject.FindGameObjectsWithTag("Spawn");
-        positions = new Transform[temp.Length];
-        for (int i = 0; i < temp.Length; i++)
+        GameObject[] spawnPoints = GameObject.FindGameObjectsWithTag("Spawn");
+        positions = new Transform[spawnPoints.Length];
+        for (int i = 0; i < spawnPoints.Length; i++)
         {
-            positions[i] = temp[i].GetComponent<Transform>();
+            positions[i] = spawnPoints[i].GetComponent<Transform>();
 		}
 
         if (isServer)

@@ -18,7 +18,7 @@ public class PlayerControl : NetworkBehaviour
 	Transform publicCam;
 	Animator _anim;
 	CharacterController _characterController;
-	Vector3 moveDiraction = Vector3.zero;
+	Vector3 moveDirection = Vector3.zero;
 	private float playerSpeed = 3;
 	public float lookSens = 2;
 	private float inputX;
@@ -289,20 +289,20 @@ public class PlayerControl : NetworkBehaviour
 		_anim.SetFloat ("MoveY", y);
 		// It moves by the previous frame's direction before recomputing, so grounding is checked
 		// after the move.
-		_characterController.Move(moveDiraction*Time.deltaTime);
+		_characterController.Move(moveDirection*Time.deltaTime);
 		if (_characterController.isGrounded)
 		{
 			if(isRunning)
 			{
 				// Running ignores strafe, so only forward and back apply.
-				moveDiraction = new Vector3 (0, 0, y);
+				moveDirection = new Vector3 (0, 0, y);
 			}
 			else
 			{
-				moveDiraction = new Vector3 (x, 0, y);
+				moveDirection = new Vector3 (x, 0, y);
 			}
-			moveDiraction = transform.TransformDirection (moveDiraction);
-			moveDiraction *= playerSpeed;
+			moveDirection = transform.TransformDirection (moveDirection);
+			moveDirection *= playerSpeed;
 			isFalling = false;
 		}
 		else
@@ -310,7 +310,7 @@ public class PlayerControl : NetworkBehaviour
 			isFalling = true;
 		}
 		// Gravity builds up while airborne and is reset by each grounded frame's recompute.
-		moveDiraction.y -= 15 * Time.deltaTime;
+		moveDirection.y -= 15 * Time.deltaTime;
 	}
 
     void Aim (float x, float y)
@@ -344,11 +344,11 @@ public class PlayerControl : NetworkBehaviour
 		transform.rotation = Quaternion.Slerp (transform.rotation, Quaternion.Euler (new Vector3 (0, slideX, 0)), 5 * Time.deltaTime);
 	}
 
-	void AimPoint(float _aimm)
+	void AimPoint(float _aimAngle)
 	{
 		Vector3 _aim = aimPoint.localPosition;
 		// The look target drops as pitch rises: slideY 40 moves it toward y = -1.
-		_aim.y = Mathf.Lerp(_aim.y,-_aimm/40,6*Time.deltaTime);
+		_aim.y = Mathf.Lerp(_aim.y,-_aimAngle/40,6*Time.deltaTime);
 		aimPoint.localPosition = _aim;
 	}
 

@@ -53,8 +53,8 @@ public class SmoothFollowClip : MonoBehaviour
 	}
 	void Assign()
 	{
-		GameObject ee = GameObject.FindGameObjectWithTag("Player");
-		playerControl = ee.GetComponent<PlayerControl>();
+		GameObject player = GameObject.FindGameObjectWithTag("Player");
+		playerControl = player.GetComponent<PlayerControl>();
 		transform.parent = null;
 	}
 	/// <summary>

@@ -118,10 +118,10 @@ public class SpawnBoard : NetworkBehaviour
                             }
 
                             Destroy(obj.GetComponentInChildren<Light>());
-                            Vector3 temp = transform.position - pos;
+                            Vector3 toPlayer = transform.position - pos;
                             // Zeroing y keeps the board upright. Its forward then points along the
                             // flat line from the player to the board.
-                            temp.y = 0;
+                            toPlayer.y = 0;
                             obj.name = "Board" + transform.name;
                             obj.tag = "Drawable";
                             // Destroy takes effect at the end of the frame. The networked board
@@ -129,7 +129,7 @@ public class SpawnBoard : NetworkBehaviour
                             Destroy(obj);
                             obj.name = "Board" + transform.name;
                             obj.tag = "Drawable";
-                            CmdSpawn(pos, Quaternion.LookRotation(-temp), transform.name);
+                            CmdSpawn(pos, Quaternion.LookRotation(-toPlayer), transform.name);
                             takePos = false;
                             isMoving = false;
                             spawned = true;
@@ -156,9 +156,9 @@ public class SpawnBoard : NetworkBehaviour
                 pos = new Vector3(hit.point.x, 0, hit.point.z);
                 obj.transform.position = pos;
 
-                Vector3 temp = transform.position - pos;
-                temp.y = 0;
-                obj.transform.rotation = Quaternion.LookRotation(-temp);
+                Vector3 toPlayer = transform.position - pos;
+                toPlayer.y = 0;
+                obj.transform.rotation = Quaternion.LookRotation(-toPlayer);
             }
         }
 
