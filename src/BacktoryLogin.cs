@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using Backtory.Core.Public;
 using Backtory.CloudLogic.Public;
-using Objects = Backtory.Core.Public.BacktoryObject;
 
 public class BacktoryLogin : MonoBehaviour
 {
@@ -52,7 +51,7 @@ public class BacktoryLogin : MonoBehaviour
 	{
 		loading.Rotate(new Vector3(0, 0, Mathf.PerlinNoise(5*Time.time,Time.time) * 10));
         if (scaleUp) { loading.localScale = new Vector3(1f, Mathf.Lerp(loading.localScale.y, 1.4f, 5 * Time.deltaTime), 1f); }
-        else { loading.localScale = new Vector3(1f, Mathf.Lerp(loading.localScale.y, 1f, 5 * Time.deltaTime), 1f); };
+        else { loading.localScale = new Vector3(1f, Mathf.Lerp(loading.localScale.y, 1f, 5 * Time.deltaTime), 1f); }
 		
 		
 		newUser.FirstName = fnIn.text;
@@ -97,7 +96,7 @@ public class BacktoryLogin : MonoBehaviour
 
 	public void LogoutUser()
 	{
-        print("user: " + PlayerPrefs.GetString("user").ToString() + " deleted");
+        print("user: " + PlayerPrefs.GetString("user") + " deleted");
         PlayerPrefs.DeleteKey("user");
         PlayerPrefs.DeleteKey("pass");
 		GoLoginMenu();
@@ -127,7 +126,7 @@ public class BacktoryLogin : MonoBehaviour
 			}
 			else
 			{
-				stats.text = "خطا: " + response.Message.ToString();
+				stats.text = "خطا: " + response.Message;
 				loadingPng.enabled = false;
 			}
 		});

@@ -40,7 +40,7 @@ public class CameraControl : MonoBehaviour
 			QualitySettings.shadowDistance = 20;
 		}
 
-		timer += 1 * Time.deltaTime;
+		timer += Time.deltaTime;
 		if (timer > goWhiteAfter)
 		{
 			Color colorAlpha = white2.color;
@@ -49,7 +49,7 @@ public class CameraControl : MonoBehaviour
 		}
 		if (copyFOV == true)
 		{
-			transform.GetComponent<Camera> ().fieldOfView = camF.fieldOfView;
+			GetComponent<Camera> ().fieldOfView = camF.fieldOfView;
 		}
 
 		if (white2.color.a > 0.5f)

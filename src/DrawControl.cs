@@ -93,7 +93,7 @@ public class DrawControl : NetworkBehaviour
                 if (drawTrail.isDrawing)
                 {
                     drawTrail.colorPicker.gameObject.SetActive(true);
-                    cam.transform.GetChild(0).GetComponent<Camera>().cullingMask = drawMask;
+                    cam.GetChild(0).GetComponent<Camera>().cullingMask = drawMask;
 
                     Vector3 normalized = (drawPos.position - cam.position).normalized;
                     cam.rotation = Quaternion.Lerp(cam.rotation, Quaternion.LookRotation(normalized), 2 * Time.deltaTime);
@@ -117,7 +117,7 @@ public class DrawControl : NetworkBehaviour
                     drawTrail.colorPicker.gameObject.SetActive(false);
                     if (!backToPos)
                     {
-                        cam.transform.GetChild(0).GetComponent<Camera>().cullingMask = normalMask;
+                        cam.GetChild(0).GetComponent<Camera>().cullingMask = normalMask;
 
                         cam.position = Vector3.Lerp(cam.position, lastPos, 4 * Time.deltaTime);
                         cam.rotation = Quaternion.Lerp(cam.rotation, lastRot, 4 * Time.deltaTime);
@@ -214,10 +214,6 @@ public class DrawControl : NetworkBehaviour
             {
                 StoreLineRenderValues store = allLines[i].GetComponent<StoreLineRenderValues>();
                 CmdDraw(store.savedPos, i, allLines[i].transform.root.name, store.theColor, store.renderQueue, store.width);
-            }
-            else
-            {
-                continue;
             }
         }
     }

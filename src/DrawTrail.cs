@@ -48,7 +48,7 @@ public class DrawTrail : MonoBehaviour
         {
             if (myDrawings.Count > 0)
             {
-                GameObject lastDraw = myDrawings.ToArray()[myDrawings.Count - 1].gameObject;
+                GameObject lastDraw = myDrawings[myDrawings.Count - 1];
                 myDrawings.RemoveAt(myDrawings.Count - 1);
 
                 if (lastDraw != null)
@@ -58,7 +58,7 @@ public class DrawTrail : MonoBehaviour
 
                 for (int i = 0; i < myDrawings.Count; i++)
                 {
-                    if (myDrawings[i].gameObject != null)
+                    if (myDrawings[i] != null)
                     {
                         StoreLineRenderValues store = myDrawings[i].GetComponent<StoreLineRenderValues>();
                         myDrawings[i].GetComponent<LineRenderer>().SetVertexCount(store.positions.Count);
@@ -93,7 +93,7 @@ public class DrawTrail : MonoBehaviour
 
                     float magnitudeDifference = touchDistance.magnitude - lastTouchDistance.magnitude;
 
-                    width += ((1 * magnitudeDifference) / 5) * Time.deltaTime;
+                    width += magnitudeDifference / 5 * Time.deltaTime;
 
                 }
 
@@ -107,17 +107,6 @@ public class DrawTrail : MonoBehaviour
 
     void Draw()
     {
-        if (myDrawings != null)
-        {
-            foreach (GameObject draw in myDrawings)
-            {
-                if (draw != null)
-                {
-
-                }
-            }
-        }
-
         if (lineRender == null)
         {
             lineRender = FindObjectOfType<LineRenderer>();
@@ -171,7 +160,7 @@ public class DrawTrail : MonoBehaviour
 
                                 for (int i = 0; i < myDrawings.Count; i++)
                                 {
-                                    if (myDrawings[i].gameObject != null)
+                                    if (myDrawings[i] != null)
                                     {
                                         StoreLineRenderValues store = myDrawings[i].GetComponent<StoreLineRenderValues>();
                                         myDrawings[i].GetComponent<LineRenderer>().SetVertexCount(store.positions.Count);
@@ -190,7 +179,7 @@ public class DrawTrail : MonoBehaviour
                                     renderQueue++;
                                     canInst = false;
                                     lineRender.SetVertexCount(positions - 1);
-                                    GameObject newDraw = Instantiate(paintPrefab, transform.localPosition, Quaternion.identity) as GameObject;
+                                    GameObject newDraw = Instantiate(paintPrefab, transform.localPosition, Quaternion.identity);
                                     myDrawings.Add(newDraw);
                                     Material newMat = Instantiate(mat);
                                     newMat.color = colorPicker.Color;
@@ -202,8 +191,7 @@ public class DrawTrail : MonoBehaviour
                                     newDraw.transform.SetParent(hit.transform.root);
                                     newDraw.name = "Painter" + renderQueue;
                                     newDraw.tag = "Finish";
-                                    int n = LayerMask.NameToLayer("DrawBoard");
-                                    newDraw.layer = n;
+                                    newDraw.layer = LayerMask.NameToLayer("DrawBoard");
                                     lineRender.SetVertexCount(0);
                                     positions = 0;
                                     var store = lineRender.GetComponent<StoreLineRenderValues>();
@@ -224,9 +212,9 @@ public class DrawTrail : MonoBehaviour
 
                                     lineRender.GetComponent<StoreLineRenderValues>().theColor = colorPicker.Color;
 
-                                    lineRender.SetPosition(positions - 1, new Vector3(local.x, local.y, local.z));
+                                    lineRender.SetPosition(positions - 1, local);
 
-                                    lineRender.GetComponent<StoreLineRenderValues>().positions.Add(new Vector3(local.x, local.y, local.z));
+                                    lineRender.GetComponent<StoreLineRenderValues>().positions.Add(local);
                                 }
                             }
                         }

@@ -22,7 +22,7 @@ public class LoadDrawings : NetworkBehaviour
         positions = new Transform[spawnPoints.Length];
         for (int i = 0; i < spawnPoints.Length; i++)
         {
-            positions[i] = spawnPoints[i].GetComponent<Transform>();
+            positions[i] = spawnPoints[i].transform;
 		}
 
         if (isServer)
@@ -50,8 +50,8 @@ public class LoadDrawings : NetworkBehaviour
             for (int k = 0; k < 10; k++)
             {
                 boardCov[k].transform.parent = positions[k];
-                boardCov[k].transform.localRotation = Quaternion.Euler(0f, 0f, 0f);
-                boardCov[k].transform.localPosition = new Vector3(0f, 0f, 0f);
+                boardCov[k].transform.localRotation = Quaternion.identity;
+                boardCov[k].transform.localPosition = Vector3.zero;
                 boardCov[k].transform.localScale = new Vector3(4.23f, 1f, 3.7f);
             }
         }

@@ -39,7 +39,7 @@ public class PlayerControl : NetworkBehaviour
 	public AudioSource footstep;
 	public AudioClip[] sounds;
 	public float clientSpeed;
-	private Vector3 lastPosition = new Vector3();
+	private Vector3 lastPosition = Vector3.zero;
 
 
     [SyncVar] public string myName;
@@ -54,7 +54,7 @@ public class PlayerControl : NetworkBehaviour
             {
                  // An empty saved name falls back to _playerID; without the "user" key no name is
                  // sent at all.
-                 if (PlayerPrefs.GetString("user").ToString().Length>0)
+                 if (PlayerPrefs.GetString("user").Length>0)
                 {
                    CmdChat(PlayerPrefs.GetString("user"));
                    transform.name = PlayerPrefs.GetString("user");
@@ -223,7 +223,7 @@ public class PlayerControl : NetworkBehaviour
 				waveOnce=true;
 				// The wave stays locked for 3 s, after which WaveDelay resets it.
 				Invoke("WaveDelay",3);
-				int rand = Mathf.Abs(Random.Range(0,2));
+				int rand = Random.Range(0,2);
 				if(rand == 0)_anim.CrossFade("waving",0.2f);
 				if(rand == 1)_anim.CrossFade("waving2",0.2f);
 
@@ -251,11 +251,7 @@ public class PlayerControl : NetworkBehaviour
 				{
                     // The Exit canvas is left as it is, so it stays visible when control is
                     // disabled.
-                    if (cav.name == "Exit")
-                    {
-                        cav.alpha = cav.alpha;
-                    }
-                    else
+                    if (cav.name != "Exit")
                     {
                         cav.interactable = true;
                       cav.alpha = Mathf.Lerp(cav.alpha,1,3*Time.deltaTime);
@@ -267,11 +263,7 @@ public class PlayerControl : NetworkBehaviour
 				Move(0,0);
 				foreach(CanvasGroup cav in canv)
 				{
-                    if (cav.name == "Exit")
-                    {
-                        cav.alpha = cav.alpha;
-                    }
-                    else
+                    if (cav.name != "Exit")
                     {
                         cav.interactable = false;
                       cav.alpha = Mathf.Lerp(cav.alpha,0,3*Time.deltaTime);

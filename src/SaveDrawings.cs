@@ -82,9 +82,9 @@ public class SaveDrawings : MonoBehaviour
             byte[] bytes = screenShot.EncodeToJPG();
             Destroy(screenShot);
             string filename = ScreenShotName(resWidth, resHeight, drawCount);
-            System.IO.File.WriteAllBytes(filename, bytes);
+            File.WriteAllBytes(filename, bytes);
             Debug.Log(string.Format("Took screenshot to: {0}", filename));
-            PlayerPrefs.SetString("path" + drawCount, string.Format("{0}", filename));
+            PlayerPrefs.SetString("path" + drawCount, filename);
             PlayerPrefs.SetInt("drawCount", drawCount);
             takeHiResShot = false;
             // Restores the skybox clear after 2 s. The culling mask and background color stay as

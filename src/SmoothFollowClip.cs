@@ -66,7 +66,6 @@ public class SmoothFollowClip : MonoBehaviour
 		DistanceAway = distAway;
 		float slideY = playerControl.slideY;
 		DistanceUp = slideY/38 - 2.5f;
-		DistanceAway = distAway;
 		smooth = Mathf.Lerp(smooth,4,10*Time.deltaTime);
 		distAway = Mathf.Lerp(distAway,2,5 * Time.deltaTime);
 		cam.fieldOfView = Mathf.Lerp(cam.fieldOfView,61,2*Time.deltaTime);
@@ -81,12 +80,11 @@ public class SmoothFollowClip : MonoBehaviour
 			LateLateUpdate();
 			Vector3 follow = new Vector3 (target.position.x, target.position.y + 2, target.position.z);
 			Quaternion rotation = Quaternion.Euler (cameraHeight, rotateAround, cameraPan);
-			Vector3 vector = Vector3.one; 
-			Vector3 direction = rotation * vector;
+			Vector3 direction = rotation * Vector3.one;
 			// camMask keeps the unclipped position as the linecast end, because occludeRay may
 			// overwrite camPosition.
 			camPosition = follow + ((Vector3.up * DistanceUp) - (direction * DistanceAway));
-			camMask = follow + ((Vector3.up * DistanceUp) - (direction * DistanceAway));
+			camMask = camPosition;
 			occludeRay (ref follow);
 			smoothCamMethod ();
 		}
@@ -111,7 +109,7 @@ public class SmoothFollowClip : MonoBehaviour
 	void occludeRay (ref Vector3 targetFollow)
 	{
 
-		RaycastHit wallHit = new RaycastHit ();
+		RaycastHit wallHit;
 		if (Physics.Linecast (targetFollow, camMask, out wallHit, CamOcclusion)) {
 
 			// Pulled 0.5 units off the wall along its normal in XZ only; height is kept.

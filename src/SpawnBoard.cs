@@ -30,7 +30,6 @@ public class SpawnBoard : NetworkBehaviour
     {
 
         drawControl = GetComponent<DrawControl>();
-        boardPrefab = new GameObject[NetworkManager.singleton.spawnPrefabs.ToArray().Length];
         // Index 2 of the network spawn list is the board prefab used below, so the list needs at
         // least three entries.
         boardPrefab = NetworkManager.singleton.spawnPrefabs.ToArray();
@@ -127,8 +126,6 @@ public class SpawnBoard : NetworkBehaviour
                             // Destroy takes effect at the end of the frame. The networked board
                             // comes from CmdSpawn, not from this preview.
                             Destroy(obj);
-                            obj.name = "Board" + transform.name;
-                            obj.tag = "Drawable";
                             CmdSpawn(pos, Quaternion.LookRotation(-toPlayer), transform.name);
                             takePos = false;
                             isMoving = false;
@@ -145,7 +142,7 @@ public class SpawnBoard : NetworkBehaviour
         if (takePos)
         {
             Transform camPos = Camera.main.transform;
-            Vector3 dir = camPos.transform.forward + new Vector3(0, 0, 0);
+            Vector3 dir = camPos.forward;
             RaycastHit hit;
 
             // The ray ignores the layers in layer and reaches 25 units. With no hit, the preview

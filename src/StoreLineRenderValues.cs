@@ -31,7 +31,7 @@ public class StoreLineRenderValues : MonoBehaviour
         // Every frame, pins the object just in front of its parent at z = -0.01 with no local
         // rotation.
         transform.localPosition = new Vector3(0, 0, -0.01f);
-        transform.localRotation = Quaternion.Euler(Vector3.zero);
+        transform.localRotation = Quaternion.identity;
         
     }
 }

@@ -113,27 +113,22 @@ public class SyncImage : NetworkBehaviour
             }
             if(_times == 1)
             {
-                split1 = new Byte[0];
                 split1 = _texByte;
             }
             if (_times == 2)
             {
-                split2 = new Byte[0];
                 split2 = _texByte;
             }
             if (_times == 3)
             {
-                split3 = new Byte[0];
                 split3 = _texByte;
             }
             if (_times == 4)
             {
-                split4 = new Byte[0];
                 split4 = _texByte;
             }
             if (_times == 5)
             {
-                split5 = new Byte[0];
                 split5 = _texByte;
             }
                 if (_times == 6)

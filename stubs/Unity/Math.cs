@@ -137,7 +137,6 @@ namespace UnityEngine
 		public static float MoveTowards(float c, float t, float d) => Abs(t-c) <= d ? t : c + Sign(t-c)*d;
 		public static float Sqrt(float f) => MathF.Sqrt(f);
 		public static float Abs(float f) => MathF.Abs(f);
-		public static int Abs(int i) => Math.Abs(i);
 		public static float Max(float a, float b) => a > b ? a : b;
 		public static int Max(int a, int b) => a > b ? a : b;
 		public static float Sign(float f) => f >= 0 ? 1 : -1;
