@@ -171,12 +171,12 @@ public class DrawControl : NetworkBehaviour
         }
     }
 
-    [Command]void CmdDraw(Vector3[] _position, int _amount, string _target, Color _color, int _renderQueue, float _size)
+    [Command]void CmdDraw(Vector3[] _position, int _index, string _target, Color _color, int _renderQueue, float _size)
     {
-        RpcDrawLines(_position, _amount, _target, _color, _renderQueue, _size);
+        RpcDrawLines(_position, _index, _target, _color, _renderQueue, _size);
     }
 
-    [ClientRpc]void RpcDrawLines(Vector3[] _position, int _amount, string _target, Color _color, int _renderQueue, float _size)
+    [ClientRpc]void RpcDrawLines(Vector3[] _position, int _index, string _target, Color _color, int _renderQueue, float _size)
     {
         if (!isLocalPlayer)
         {
@@ -200,7 +200,7 @@ public class DrawControl : NetworkBehaviour
             GameObject target = GameObject.Find(_target);
             paints.transform.SetParent(target.transform);
 
-            paints.name = "Paint " + _amount;
+            paints.name = "Paint " + _index;
         }
     }
 

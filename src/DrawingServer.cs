@@ -10,12 +10,12 @@ public class DrawingServer : NetworkBehaviour
     {
     
     }
-    [Command]void CmdDraw(Vector3[] _position, int _amount, string _target, Color _color, int _renderQueue, float _size)
+    [Command]void CmdDraw(Vector3[] _position, int _index, string _target, Color _color, int _renderQueue, float _size)
     {
-        RpcDrawLines(_position,_amount,_target, _color, _renderQueue, _size);
+        RpcDrawLines(_position,_index,_target, _color, _renderQueue, _size);
     }
 
-    [ClientRpc]void RpcDrawLines(Vector3[] _position, int _amount, string _target, Color _color, int _renderQueue, float _size)
+    [ClientRpc]void RpcDrawLines(Vector3[] _position, int _index, string _target, Color _color, int _renderQueue, float _size)
     {
         if (!isServer)
         {
@@ -37,7 +37,7 @@ public class DrawingServer : NetworkBehaviour
             GameObject target = GameObject.Find(_target);
             paints.transform.SetParent(target.transform);
 
-            paints.name = "Paint " + _amount;
+            paints.name = "Paint " + _index;
         }
     }
 

@@ -102,9 +102,9 @@ public class PlayerControl : NetworkBehaviour
 
 
     [Command]
-	void CmdChat (string _chat)
+	void CmdChat (string _name)
 	{
-		myName = _chat;
+		myName = _name;
 		transform.name = myName;
 	}
 
